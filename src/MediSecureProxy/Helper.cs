@@ -490,6 +490,31 @@ namespace MediSecureProxy
             return subjectOfCare;
         }
 
+        /// <summary>
+        /// Build the e-prescription of the current patient
+        /// </summary>
+        /// <returns>null when there is no prescription or the patient's address is incomplete</returns>
+        public MediSecureSDK.Prescription GetPrescription(IList<ClinNet.DAL.Prescription> prescriptions, bool substitution)
+        {
+            Abaki.Core.Dal.Patient patient = Abaki.Core.Dal.GlobalInfo.CurrentPatient;
+            if (prescriptions.Count == 0 || !ValidationAddress(patient.ResidentAddress))
+            {
+                return null;
+            }
+
+            MediSecureSDK.Prescription prescription = new MediSecureSDK.Prescription();
+            prescription.Prescriber = GetPrescriber();
+            prescription.PrescriberOrganisation = GetPrescriberOrganisation();
+            prescription.SubjectOfCare = GetSubjectOfCare(patient);
+            prescription.Barcode = GetBarCode(prescriptions[0].SCRIPT_NO);
+            prescription.Substitution = substitution;
+            foreach (ClinNet.DAL.Prescription item in prescriptions)
+            {
+                prescription.Items.Add(new MediSecureSDK.PrescribedItem { DrugName = item.DRUG_NAME, Directions = item.DOSE, Quantity = item.QUANTITY, Repeats = item.REPEATS });
+            }
+            return prescription;
+        }
+
         public static string GetBarCode(string SCRIPT_NO)
         {
             string barCode = string.Empty;
