@@ -44,6 +44,22 @@ namespace MediSecureProxy.Tests
         }
 
         [Fact]
+        public void UnconfiguredSettingsAreReadFromP2KAndSaved()
+        {
+            using (FileStream file = File.Create("P2K.xml"))
+            {
+                new System.Xml.Serialization.XmlSerializer(typeof(DatabaseSetting)).Serialize(file, DatabaseSetting.Instance);
+            }
+            DatabaseSetting.Instance.MNDemographicCatalog = "";
+            DatabaseSetting.Instance.MNMedicalCatalog = "";
+            File.Delete("DatabaseSetting.xml");
+
+            Assert.True(Helper.InitDatabaseConnection());
+            Assert.Equal("mn_medical", DatabaseSetting.Instance.MNMedicalCatalog);
+            Assert.True(File.Exists("DatabaseSetting.xml"));
+        }
+
+        [Fact]
         public void OldProxySettingsMoveOnlyIntoAnEmptyServer()
         {
             File.WriteAllText("MediSecureProxySetting.xml", "<MediSecureProxySetting><ServerName>old.example</ServerName><ServerPort>4100</ServerPort>"

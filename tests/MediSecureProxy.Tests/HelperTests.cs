@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+
 using Abaki.Core.Dal;
 using Abaki.Core.Setting;
 using Xunit;
@@ -9,6 +12,29 @@ namespace MediSecureProxy.Tests
         public HelperTests()
         {
             Host.Set(1);
+        }
+
+        [Fact]
+        public void PrescriptionIsBuiltFromDoctorPracticeAndPatient()
+        {
+            GlobalInfo.CurrentDoctor.MailingAddress = new Address { Address1 = "2 Main Rd", Suburb = "Fitzroy", State = "NSW", Postcode = "3065" };
+            GlobalInfo.CurrentPatient.MedicareCard.Code = "2123456789";
+            GlobalInfo.CurrentPatient.Gender = "F";
+            MediSecureSDK.Prescription prescription = new Helper().GetPrescription(new List<ClinNet.DAL.Prescription>
+            {
+                new ClinNet.DAL.Prescription { SCRIPT_NO = "55", DRUG_NAME = "Amoxicillin" },
+                new ClinNet.DAL.Prescription { SCRIPT_NO = "55", DRUG_NAME = "Paracetamol" }
+            }, true);
+
+            Assert.Equal("ABC1200000055", prescription.Barcode);
+            Assert.True(prescription.Substitution);
+            Assert.Equal(new[] { "Amoxicillin", "Paracetamol" }, prescription.Items.Select(item => item.DrugName));
+            Assert.Equal("0012345", prescription.Prescriber.PrescriberNumber);
+            Assert.Equal("2 Main Rd", prescription.PrescriberOrganisation.PostalAddress.Line1);
+            Assert.Equal("VIC", prescription.PrescriberOrganisation.PostalAddress.State);
+            Assert.Equal("21234567891", prescription.SubjectOfCare.Entitlements.MedicareNumber);
+            Assert.Equal("Female", prescription.SubjectOfCare.Gender.Text);
+            Assert.Equal("1 High St", prescription.SubjectOfCare.ResidentialAddress.Line1);
         }
 
         [Fact]
