@@ -31,7 +31,7 @@ namespace SendScript
             Print("Test message", test);
 
             Message101 create = new Message101 { Substitution = true };
-            create.SendMessage(args.Skip(1).Select(drug => new ClinNet.DAL.Prescription { SCRIPT_NO = scriptNo, DRUG_NAME = drug, QUANTITY = 1 }).ToList());
+            create.SendMessage(args.Skip(1).Select(drug => new ClinNet.DAL.Prescription { SCRIPT_NO = scriptNo, DRUG_NAME = drug }).ToList());
             Print("Create", create);
 
             for (int i = 0; i < 2; i++)

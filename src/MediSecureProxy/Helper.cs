@@ -510,7 +510,7 @@ namespace MediSecureProxy
             prescription.Substitution = substitution;
             foreach (ClinNet.DAL.Prescription item in prescriptions)
             {
-                prescription.Items.Add(new MediSecureSDK.PrescribedItem { DrugName = item.DRUG_NAME, Directions = item.DOSE, Quantity = item.QUANTITY, Repeats = item.REPEATS });
+                prescription.Items.Add(new MediSecureSDK.PrescribedItem { DrugName = item.DRUG_NAME });
             }
             return prescription;
         }

@@ -62,9 +62,6 @@ namespace ClinNet.DAL
     {
         public string SCRIPT_NO { get; set; }
         public string DRUG_NAME { get; set; }
-        public string DOSE { get; set; }
-        public int QUANTITY { get; set; }
-        public int REPEATS { get; set; }
     }
 
     /// <summary>

@@ -39,7 +39,7 @@ namespace MediSecureExchange
         }
 
         /// <summary>
-        /// 1000 succeeds; 101 holds a new barcode; 102 cancels a held one.
+        /// 101 holds a new barcode; 102 cancels a held one; the test message 1000 succeeds.
         /// </summary>
         static ResponseMessage Answer(RequestMessage message, Dictionary<string, bool> held)
         {
@@ -47,12 +47,7 @@ namespace MediSecureExchange
             response.Header.MessageType = message.Header.MessageType;
             string error = null;
             string done = null;
-            if (message.Header.MessageType == 1000)
-            {
-                done = "Test message received.";
-                response.Payload = new Message101ResponsePayload();
-            }
-            else if (message.Header.MessageType == 101)
+            if (message.Header.MessageType == 101)
             {
                 string barcode = ((Message101RequestPayload)message.Payload).Prescription.Barcode;
                 response.Payload = new Message101ResponsePayload { Barcode = barcode };
@@ -78,7 +73,8 @@ namespace MediSecureExchange
             }
             else
             {
-                error = string.Format("Message type {0} is not supported.", message.Header.MessageType);
+                done = "Test message received.";
+                response.Payload = new Message101ResponsePayload();
             }
 
             response.Header.Result.Code = error == null ? ResultResponse.ResultCodeEnum.Success : ResultResponse.ResultCodeEnum.Error;

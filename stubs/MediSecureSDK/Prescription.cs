@@ -57,9 +57,6 @@ namespace MediSecureSDK
     public class PrescribedItem
     {
         public string DrugName { get; set; }
-        public string Directions { get; set; }
-        public int Quantity { get; set; }
-        public int Repeats { get; set; }
     }
 
     /// <summary>

@@ -20,8 +20,8 @@ namespace MediSecureProxy.Tests
         {
             return new List<Prescription>
             {
-                new Prescription { SCRIPT_NO = scriptNo, DRUG_NAME = "Amoxicillin 500mg", DOSE = "One three times a day", QUANTITY = 20 },
-                new Prescription { SCRIPT_NO = scriptNo, DRUG_NAME = "Paracetamol 500mg", QUANTITY = 50, REPEATS = 1 }
+                new Prescription { SCRIPT_NO = scriptNo, DRUG_NAME = "Amoxicillin 500mg" },
+                new Prescription { SCRIPT_NO = scriptNo, DRUG_NAME = "Paracetamol 500mg" }
             };
         }
 
