@@ -69,42 +69,45 @@ namespace MediSecureProxy
             weight = 0;
             dateObservation = DateTime.Now;
 
-            var context = new ClinicalModel();
-            var x = context.MeasureSet;
-            // Only measures that are not deleted and have these types are read, newest first. Only
-            // the latest height and weight are used.
-            var q = x.Where(m => m.PatientGUID == patientID
-                    && m.DeletedGUID == null
-                    &&
-                    (m.TYPE.Trim() == "HEIGHT" || m.TYPE.Trim() == "WEIGHT" || m.TYPE.Trim() == "WAIST" || m.TYPE.Trim() == "HEAD CIRC"));
-
-            ObjectQuery<Measure> oo = q.OrderByDescending(m => m.MEASUREMENT_DATETIME) as ObjectQuery<Measure>;
-            // No tracking is needed because the rows are only read.
-            oo.MergeOption = MergeOption.NoTracking;
-            List<Measure> measures = oo.ToList<Measure>();
-            if (measures != null && measures.Count > 0)
+            using (var context = new ClinicalModel())
             {
-                //Check height
-                Measure heights = measures.Where(j => j.TYPE.Trim() == "HEIGHT").FirstOrDefault();
-                Measure weights = measures.Where(j => j.TYPE.Trim() == "WEIGHT").FirstOrDefault();
+                var x = context.MeasureSet;
+                // Only measures that are not deleted and have these types are read, newest first. Only
+                // the latest height and weight are used.
+                var q = x.Where(m => m.PatientGUID == patientID
+                        && m.DeletedGUID == null
+                        &&
+                        (m.TYPE.Trim() == "HEIGHT" || m.TYPE.Trim() == "WEIGHT" || m.TYPE.Trim() == "WAIST" || m.TYPE.Trim() == "HEAD CIRC"));
 
-                // Weight is checked first, so a missing height still returns false but leaves
-                // weight filled in.
-                if (weights == null || string.IsNullOrEmpty(weights.MEASUREMENT))
+                ObjectQuery<Measure> oo = q.OrderByDescending(m => m.MEASUREMENT_DATETIME) as ObjectQuery<Measure>;
+                // No tracking is needed because the rows are only read.
+                oo.MergeOption = MergeOption.NoTracking;
+                List<Measure> measures = oo.ToList<Measure>();
+                if (measures != null && measures.Count > 0)
                 {
-                    return false;
+                    //Check height
+                    Measure heights = measures.Where(j => j.TYPE.Trim() == "HEIGHT").FirstOrDefault();
+                    Measure weights = measures.Where(j => j.TYPE.Trim() == "WEIGHT").FirstOrDefault();
+
+                    // Weight is checked first, so a missing height still returns false but leaves
+                    // weight and its date filled in.
+                    if (weights == null || string.IsNullOrEmpty(weights.MEASUREMENT))
+                    {
+                        return false;
+                    }
+
+                    weight = weights.ConvertToDouble();
+                    dateObservation = weights.MEASUREMENT_DATETIME;
+
+                    if (heights == null || string.IsNullOrEmpty(heights.MEASUREMENT))
+                    {
+                        return false;
+                    }
+
+                    height = heights.ConvertToDouble();
+
+                    return true;
                 }
-
-                weight = weights.ConvertToDouble();
-
-                if (heights == null || string.IsNullOrEmpty(heights.MEASUREMENT))
-                {
-                    return false;
-                }
-
-                height = heights.ConvertToDouble();
-
-                return true;
             }
 
             return false;
@@ -227,7 +230,7 @@ namespace MediSecureProxy
                 // When the exchange service replied but its XML carries an ERROR code, the failure
                 // is reported as a request data problem; otherwise it is reported as a connection
                 // problem.
-                if (!string.IsNullOrEmpty(proc.ResponseXML) && proc.ResponseXML.Contains("<CODE>ERROR</CODE>"))
+                if (proc != null && !string.IsNullOrEmpty(proc.ResponseXML) && proc.ResponseXML.Contains("<CODE>ERROR</CODE>"))
                     result.Description = string.Format("Request data exception : {0}", ex.Message + (ex.InnerException != null ? ex.InnerException.Message : String.Empty));
                 else result.Description = string.Format("Connection exception : {0}", ex.Message + (ex.InnerException != null ? ex.InnerException.Message : String.Empty));
                 result.Number = 0;
@@ -539,8 +542,8 @@ namespace MediSecureProxy
         {
             Assembly assembly = Assembly.GetExecutingAssembly();
             string[] names = assembly.GetManifestResourceNames();
-            // The resource is written to a unique temp file first and then copied. The copy does
-            // not overwrite, so it throws if the target file already exists.
+            // The resource is written to a unique temp file first, then copied and the temp file
+            // deleted. The copy does not overwrite, so it throws if the target file already exists.
             string tempFile = Path.GetTempPath() + "\\" + Guid.NewGuid();
             foreach (string name in names)
             {
@@ -557,6 +560,7 @@ namespace MediSecureProxy
                         file.Close();
                         stream.Close();
                         File.Copy(tempFile, fileName, false);
+                        File.Delete(tempFile);
                     }
                 }
             }
@@ -588,6 +592,8 @@ namespace MediSecureProxy
 
             RegistryKey key = localKey.CreateSubKey(FONT_REGISTRY_PATH);
             key.SetValue("IDAutomationHC39M (TrueType)", FONT_NAME);
+            key.Close();
+            localKey.Close();
 
             // WM_FONTCHANGE is broadcast so that running applications refresh their font lists.
             SendMessage(HWND_BROADCAST, WM_FONTCHANGE, 0, 0);
