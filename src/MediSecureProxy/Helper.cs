@@ -57,7 +57,6 @@ namespace MediSecureProxy
             alphabet = m.Groups["Alpha"].Value;
             string numeric = m.Groups["Numeric"].Value;
             long.TryParse(numeric, out longNumber);
-            return;
         }
 
         /// <summary>
@@ -82,7 +81,7 @@ namespace MediSecureProxy
                 ObjectQuery<Measure> oo = q.OrderByDescending(m => m.MEASUREMENT_DATETIME) as ObjectQuery<Measure>;
                 // No tracking is needed because the rows are only read.
                 oo.MergeOption = MergeOption.NoTracking;
-                List<Measure> measures = oo.ToList<Measure>();
+                List<Measure> measures = oo.ToList();
                 if (measures != null && measures.Count > 0)
                 {
                     //Check height
@@ -144,7 +143,7 @@ namespace MediSecureProxy
                 || address.State.IsNullOrEmptyWhitespace()
                 || address.Suburb.IsNullOrEmptyWhitespace())
             {
-                MessageBox.Show(string.Format("Can not send script to Medisecure. Please enter patient's address."), "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show("Can not send script to Medisecure. Please enter patient's address.", "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
             }
 
@@ -371,7 +370,7 @@ namespace MediSecureProxy
             {
                 // A missing card order defaults to position 1. For example, code "2123456789" with
                 // no order gives "21234567891".
-                int position = patient.MedicareCard.Order == null ? 1 : patient.MedicareCard.Order ?? 1;
+                int position = patient.MedicareCard.Order ?? 1;
                 subjectOfCare.Entitlements.MedicareNumber = string.Format("{0}{1}", patient.MedicareCard.Code, position);
 
                 // The expiry is sent only when it lies strictly between the DateTime extremes, so
@@ -393,28 +392,28 @@ namespace MediSecureProxy
                 case "DVAPC":
                     {
                         subjectOfCare.Entitlements.PensionerConcession = patient.PensionCard.Code;
-                        if (patient.PensionCard.Expire != null && patient.PensionCard.Expire != null)
+                        if (patient.PensionCard.Expire != null)
                             subjectOfCare.Entitlements.PensionerConcessionExpiry = patient.PensionCard.Expire.Value.ToString("dd/MM/yyyy");
                         break;
                     }
                 case "CPC":
                     {
                         subjectOfCare.Entitlements.PensionerConcession = patient.PensionCard.Code;
-                        if (patient.PensionCard.Expire != null && patient.PensionCard.Expire != null)
+                        if (patient.PensionCard.Expire != null)
                             subjectOfCare.Entitlements.PensionerConcessionExpiry = patient.PensionCard.Expire.Value.ToString("dd/MM/yyyy");
                         break;
                     }
                 case "CHC":
                     {
                         subjectOfCare.Entitlements.HealthcareConcession = patient.PensionCard.Code;
-                        if (patient.PensionCard.Expire != null && patient.PensionCard.Expire != null)
+                        if (patient.PensionCard.Expire != null)
                             subjectOfCare.Entitlements.HealthcareConcessionExpiry = patient.PensionCard.Expire.Value.ToString("dd/MM/yyyy");
                         break;
                     }
                 case "CCSH":
                     {
                         subjectOfCare.Entitlements.CommonwealthSeniors = patient.PensionCard.Code;
-                        if (patient.PensionCard.Expire != null && patient.PensionCard.Expire != null)
+                        if (patient.PensionCard.Expire != null)
                             subjectOfCare.Entitlements.CommonwealthSeniorsExpiry = patient.PensionCard.Expire.Value.ToString("dd/MM/yyyy");
                         break;
                     }
@@ -689,7 +688,6 @@ namespace MediSecureProxy
             if (isSuccess)
             {
                 Configuration c = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-                EntityConnectionStringBuilder builder = new EntityConnectionStringBuilder();
 
                 // Core, SQL and security connections use the demographic catalog; clinical uses
                 // the medication catalog; content uses the medication content catalog.
