@@ -70,40 +70,39 @@ namespace MediSecureProxy
 
             using (var context = new ClinicalModel())
             {
-                var x = context.MeasureSet;
                 // Only measures that are not deleted and have these types are read, newest first. Only
                 // the latest height and weight are used.
-                var q = x.Where(m => m.PatientGUID == patientID
+                var q = context.MeasureSet.Where(m => m.PatientGUID == patientID
                         && m.DeletedGUID == null
                         &&
                         (m.TYPE.Trim() == "HEIGHT" || m.TYPE.Trim() == "WEIGHT" || m.TYPE.Trim() == "WAIST" || m.TYPE.Trim() == "HEAD CIRC"));
 
-                ObjectQuery<Measure> oo = q.OrderByDescending(m => m.MEASUREMENT_DATETIME) as ObjectQuery<Measure>;
+                ObjectQuery<Measure> latestFirst = q.OrderByDescending(m => m.MEASUREMENT_DATETIME) as ObjectQuery<Measure>;
                 // No tracking is needed because the rows are only read.
-                oo.MergeOption = MergeOption.NoTracking;
-                List<Measure> measures = oo.ToList();
+                latestFirst.MergeOption = MergeOption.NoTracking;
+                List<Measure> measures = latestFirst.ToList();
                 if (measures != null && measures.Count > 0)
                 {
                     //Check height
-                    Measure heights = measures.Where(j => j.TYPE.Trim() == "HEIGHT").FirstOrDefault();
-                    Measure weights = measures.Where(j => j.TYPE.Trim() == "WEIGHT").FirstOrDefault();
+                    Measure heightMeasure = measures.Where(j => j.TYPE.Trim() == "HEIGHT").FirstOrDefault();
+                    Measure weightMeasure = measures.Where(j => j.TYPE.Trim() == "WEIGHT").FirstOrDefault();
 
                     // Weight is checked first, so a missing height still returns false but leaves
                     // weight and its date filled in.
-                    if (weights == null || string.IsNullOrEmpty(weights.MEASUREMENT))
+                    if (weightMeasure == null || string.IsNullOrEmpty(weightMeasure.MEASUREMENT))
                     {
                         return false;
                     }
 
-                    weight = weights.ConvertToDouble();
-                    dateObservation = weights.MEASUREMENT_DATETIME;
+                    weight = weightMeasure.ConvertToDouble();
+                    dateObservation = weightMeasure.MEASUREMENT_DATETIME;
 
-                    if (heights == null || string.IsNullOrEmpty(heights.MEASUREMENT))
+                    if (heightMeasure == null || string.IsNullOrEmpty(heightMeasure.MEASUREMENT))
                     {
                         return false;
                     }
 
-                    height = heights.ConvertToDouble();
+                    height = heightMeasure.ConvertToDouble();
 
                     return true;
                 }
@@ -157,25 +156,25 @@ namespace MediSecureProxy
         /// <returns></returns>
         public static bool ValidateOrganisation(Abaki.Core.Dal.Location location)
         {
-            string Error = string.Empty;
+            string error = string.Empty;
             // A missing location or business address returns false without showing any message.
             if (location == null || location.BusinessAddress == null)
             {
                 return false;
             }
 
-            if (location.BusinessAddress.StreetAddress.IsNullOrEmptyWhitespace()) { Error += "Street Address, "; }
-            if (location.BusinessAddress.Suburb.IsNullOrEmptyWhitespace()) { Error += "Suburb, "; }
-            if (location.BusinessAddress.State.IsNullOrEmptyWhitespace()) { Error += "State, "; }
-            if (location.BusinessAddress.Postcode.IsNullOrEmptyWhitespace()) { Error += "Postcode, "; }
+            if (location.BusinessAddress.StreetAddress.IsNullOrEmptyWhitespace()) { error += "Street Address, "; }
+            if (location.BusinessAddress.Suburb.IsNullOrEmptyWhitespace()) { error += "Suburb, "; }
+            if (location.BusinessAddress.State.IsNullOrEmptyWhitespace()) { error += "State, "; }
+            if (location.BusinessAddress.Postcode.IsNullOrEmptyWhitespace()) { error += "Postcode, "; }
 
-            if (!string.IsNullOrEmpty(Error))
+            if (!string.IsNullOrEmpty(error))
             {
-                Error += "EndMess";
+                error += "EndMess";
                 // The "EndMess" marker lets the trailing ", " be stripped only from the last
                 // field. For example, "Suburb, State, EndMess" becomes "Suburb, State".
-                Error = Error.Replace(", EndMess", "");
-                MessageBox.Show(string.Format("Can not send script to Medisecure. Please ensure you have configured Business Address for doctor({0}).", Error), "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                error = error.Replace(", EndMess", "");
+                MessageBox.Show(string.Format("Can not send script to Medisecure. Please ensure you have configured Business Address for doctor({0}).", error), "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
             }
 

@@ -27,8 +27,8 @@ namespace MediSecureProxy.Messages
         /// </summary>
         public MediSecureSDK.Message101ResponsePayload SendMessage(IList<ClinNet.DAL.Prescription> prescriptions)
         {
-            Helper svr = new Helper();
-            MediSecureSDK.Prescription prescription = svr.GetPrescription(prescriptions, Substitution);
+            Helper helper = new Helper();
+            MediSecureSDK.Prescription prescription = helper.GetPrescription(prescriptions, Substitution);
             string userFullName = Abaki.Core.Dal.GlobalInfo.UserInfo.Name;
             if (prescription == null || userFullName == string.Empty) return null;
             _payload.Prescription = prescription;

@@ -36,15 +36,15 @@ namespace MediSecureProxy.Messages
         /// </summary>
         public MediSecureSDK.Message102ResponsePayload SendMessage()
         {
-            Helper svr = new Helper();
+            Helper helper = new Helper();
             string userFullName = Abaki.Core.Dal.GlobalInfo.UserInfo.Name;
             // Pack the message element.
             _payload.CancelPrescription.Barcode = Helper.GetBarCode(SCRIPT_NO);
             // The prescriber and organisation must be set before sending, because the HPIO, HPII
             // and HICLocationID arguments are read from them.
-            _payload.CancelPrescription.Prescriber = svr.GetPrescriber();
-            _payload.CancelPrescription.PrescriberOrganisation = svr.GetPrescriberOrganisation();
-            _payload.CancelPrescription.SubjectOfCare = svr.GetSubjectOfCare(PatientInfo);
+            _payload.CancelPrescription.Prescriber = helper.GetPrescriber();
+            _payload.CancelPrescription.PrescriberOrganisation = helper.GetPrescriberOrganisation();
+            _payload.CancelPrescription.SubjectOfCare = helper.GetSubjectOfCare(PatientInfo);
 
             // Now sending the message, cancel an e-Prescription.
             ResponseMessage message = Helper.SendMessage(102, _payload, _payload.CancelPrescription.PrescriberOrganisation.HPIO, _payload.CancelPrescription.Prescriber.HPII, userFullName, _payload.CancelPrescription.PrescriberOrganisation.HICLocationID);

@@ -24,7 +24,6 @@ namespace MediSecureProxy.Messages
         /// </summary>
         public MediSecureSDK.Message101ResponsePayload SendMessage(string HPIO, string HPII, string userID, string HICLocationID)
         {
-            Helper svr = new Helper();
             // Cleared on every call so the test payload never carries a prescription.
             _payload.Prescription = null;
 
